@@ -12,6 +12,13 @@ namespace SmarterMailMon
         public int MinWidth;
         public int MinHeight;
 
+        public ResizeControl()
+        {
+            tmr = new System.Timers.Timer(50);
+            tmr.SynchronizingObject = this;
+            Init();
+        }
+
         /// <summary>
         /// The timer must be assigned before this runs, or subscribing to Elapsed fails.
         /// </summary>

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using System.Drawing;
 using System.Runtime.Serialization.Formatters.Binary;
 using Microsoft.Win32;
@@ -25,6 +26,19 @@ namespace SmarterMailMon
 			rkSettings.SetValue("IgnoreDeleted", IgnoreDeleted.ToString());
 			rkSettings.SetValue("HideOnAction", HideOnAction.ToString());
 
+		}
+
+		/// <summary>
+		/// Reads back what Save writes; a value not stored yet keeps its current one.
+		/// </summary>
+		public void Load()
+		{
+			RefreshRate_min = (int)rkSettings.GetValue("RefreshRate_min", RefreshRate_min);
+			MainFormSize = new Size((int)rkSettings.GetValue("MainFormWidth", MainFormSize.Width),
+				(int)rkSettings.GetValue("MainFormHeight", MainFormSize.Height));
+			Opacity = double.Parse((string)rkSettings.GetValue("Opacity", Opacity.ToString()));
+			IgnoreDeleted = bool.Parse((string)rkSettings.GetValue("IgnoreDeleted", IgnoreDeleted.ToString()));
+			HideOnAction = bool.Parse((string)rkSettings.GetValue("HideOnAction", HideOnAction.ToString()));
 		}
 
 
@@ -57,11 +71,11 @@ public class AccountList
 			// Every stored value is wiped first so that accounts removed from the list do not
 			// survive in the registry.
 			ClearValues();
+			int i = 0;
 			foreach (AccountInfo a in Accounts)
 			{
-				// The account name is the value name, so two accounts with the same name leave
-				// only the last one saved.
-				rkAccounts.SetValue(a.AccountName, a.GetHash());
+				// Numbered value names keep accounts that share a name apart.
+				rkAccounts.SetValue((i++).ToString(), a.GetHash());
 			}
 		}
 		static void ClearValues()
@@ -110,6 +124,18 @@ public class Tracker
 	static object filelocker = new object();
 	public static void Log(string message, int prerows, int postrows)
 		{
+			if (!active)
+				return;
+			lock (filelocker)
+			{
+				StreamWriter sw = new StreamWriter(FilePath, true);
+				for (int i = 0; i < prerows; i++)
+					sw.WriteLine();
+				sw.WriteLine(message);
+				for (int i = 0; i < postrows; i++)
+					sw.WriteLine();
+				sw.Close();
+			}
 		}
 	}
 }

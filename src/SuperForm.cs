@@ -357,6 +357,7 @@ namespace SmarterMailMon
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.BackColor = System.Drawing.SystemColors.Control;
 			this.ClientSize = new System.Drawing.Size(307, 384);
+			this.ContextMenu = this.contextMenu1;
 			this.Controls.Add(this.panel1);
 			this.Controls.Add(this.panel3);
 			this.Controls.Add(this.panel2);
@@ -451,6 +452,7 @@ namespace SmarterMailMon
 		}
 		public static void TestLog(string text)
 		{
+			Tracker.Log(text);
 		}
 		public bool RunClosingCheck()
 		{
@@ -737,6 +739,8 @@ namespace SmarterMailMon
 
 		private void Form1_Resize(object sender, System.EventArgs e)
 		{
+			// Mono restores the size it was created with once the Load handlers have docked it.
+			DockInCorner();
 			RenderRegion();
 
 			

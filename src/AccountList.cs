@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Microsoft.Win32;
 
@@ -20,6 +22,49 @@ namespace SmarterMailMon
         SmarterMail,
         Imail,
         MailEnable
+    }
+
+    [Serializable]
+    public class AccountInfo
+    {
+        public string AccountName = string.Empty;
+        /// <summary>
+        /// Whether the account's group in the task pane is expanded.
+        /// </summary>
+        public bool Open = true;
+        public AccountType AccountType = AccountType.POP;
+        public string MailServer = string.Empty;
+        /// <summary>
+        /// Zero takes the standard port of the account type.
+        /// </summary>
+        public int Port = 0;
+        public string EmailAddress = string.Empty;
+        public string Password = string.Empty;
+        public MailServerType MailServerType = MailServerType.Other;
+        public string WebMailServer = string.Empty;
+
+        public int GetPort()
+        {
+            if (Port != 0)
+                return Port;
+            return AccountType == AccountType.POP ? 110 : 143;
+        }
+
+        /// <summary>
+        /// The whole account as one string, serialized and base64-encoded.
+        /// </summary>
+        public string GetHash()
+        {
+            MemoryStream ms = new MemoryStream();
+            new BinaryFormatter().Serialize(ms, this);
+            return Convert.ToBase64String(ms.ToArray());
+        }
+
+        public static AccountInfo FromHash(string hash)
+        {
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(hash));
+            return (AccountInfo)new BinaryFormatter().Deserialize(ms);
+        }
     }
 
 }

@@ -116,7 +116,7 @@ Logging in...
 		protected static System.Drawing.Icon NormalIcon = null;
 		protected static System.Drawing.Icon GotMailIcon1 = null;
 		protected static System.Drawing.Icon GotMailIcon2 = null;
-		private static Settings _Settings = null;
+		private static Settings _Settings = new Settings();
 
 		protected static Thread IconBlinkThread = null;
 
@@ -451,7 +451,7 @@ public static Settings Settings
 			{
 				_Settings = value;
 
-				Form1 f = ((Form1)Form.ActiveForm);
+				Form1 f = ((Form1)Application.OpenForms["Form1"]);
 
 				f.tmrCheckMail.Interval = value.RefreshRate_min * 60000;
 				f.MaxOpacity = value.Opacity;
@@ -592,6 +592,7 @@ public static Settings Settings
 				ml.Items.Add("Inbox (?)");
 
                 tpMain.Items.Add(ml);
+				ml.UpdateInfo();
 
 				i++;
 			}
@@ -780,6 +781,29 @@ public static Settings Settings
 
 		public void ShowAlert(string text)
 		{
+			Form popup = new Form();
+			Label lblText = new Label();
+			Button btnClosePopup = new Button();
+
+			lblText.AutoSize = true;
+			lblText.Location = new Point(12, 16);
+			lblText.Text = text;
+
+			btnClosePopup.Location = new Point(113, 48);
+			btnClosePopup.Text = "Close";
+			btnClosePopup.Click += new EventHandler(this.btnClosePopup_Click);
+
+			popup.ClientSize = new Size(200, 80);
+			popup.Controls.Add(lblText);
+			popup.Controls.Add(btnClosePopup);
+			popup.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+			popup.ShowInTaskbar = false;
+			popup.StartPosition = FormStartPosition.Manual;
+			popup.Text = "SmarterMailMon";
+			popup.TopMost = true;
+			popup.DoubleClick += new EventHandler(this.SubFormDoubleClick);
+			popup.Location = new Point(SystemInformation.WorkingArea.Right - popup.Width, SystemInformation.WorkingArea.Bottom - popup.Height);
+			popup.Show();
 		}
 
 		protected void btnClosePopup_Click(object sender, EventArgs e)

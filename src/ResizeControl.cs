@@ -15,7 +15,6 @@ namespace SmarterMailMon
         public ResizeControl()
         {
             tmr = new System.Timers.Timer(50);
-            tmr.SynchronizingObject = this;
             Init();
         }
 

@@ -354,6 +354,7 @@ namespace SmarterMailMon
 			// 
 			// SuperForm
 			// 
+			this.AutoScale = false;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.BackColor = System.Drawing.SystemColors.Control;
 			this.ClientSize = new System.Drawing.Size(307, 384);

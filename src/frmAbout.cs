@@ -65,7 +65,6 @@ namespace SmarterMailMon
 			// frmAbout
 			// 
 			this.AcceptButton = this.btnOK;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.CancelButton = this.btnOK;
 			this.ClientSize = new System.Drawing.Size(240, 120);
 			this.Controls.Add(this.lblName);

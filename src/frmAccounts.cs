@@ -242,7 +242,6 @@ namespace SmarterMailMon
 			// frmAccounts
 			// 
 			this.AcceptButton = this.btnOK;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(460, 288);
 			this.Controls.Add(this.lstAccounts);

@@ -133,7 +133,6 @@ namespace SmarterMailMon
 			// frmSettings
 			// 
 			this.AcceptButton = this.btnOK;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(256, 184);
 			this.Controls.Add(this.lblRefreshRate);

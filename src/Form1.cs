@@ -345,7 +345,15 @@ Logging in...
 					((Form1)Form.ActiveForm).HideMe();
 			}
 		
-			System.Diagnostics.Process.Start(url);
+			try
+			{
+				System.Diagnostics.Process.Start(url);
+			}
+			catch
+			{
+				// Mono's shell open never runs the desktop's opener, so it is run by name.
+				System.Diagnostics.Process.Start("xdg-open", url);
+			}
 		}
 		
 

@@ -60,8 +60,14 @@ namespace SmarterMailMon
 			{
 				Form1.LogError("Failed to check mail for " + AccountInfo.AccountName, ex);
 			}
-			if (!SuperForm.ShuttingDown)
+			try
+			{
 				TaskPane.Invoke(new MethodInvoker(delegate { SetStatus(status); }));
+			}
+			catch (InvalidOperationException)
+			{
+				// The window closed while the check ran.
+			}
 		}
 
 		private void SetStatus(string status)

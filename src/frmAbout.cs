@@ -13,7 +13,7 @@ namespace SmarterMailMon
 		public frmAbout()
 		{
 			InitializeComponent();
-			lblVersion.Text = "Version " + Application.ProductVersion;
+			lblVersion.Text = "Version " + typeof(frmAbout).Assembly.GetName().Version;
 		}
 
 		#region Windows Form Designer generated code

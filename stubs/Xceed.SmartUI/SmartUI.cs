@@ -189,12 +189,13 @@ namespace Xceed.SmartUI
 			protected override void OnPaint(PaintEventArgs e)
 			{
 				base.OnPaint(e);
+				Font bold = new Font(Font, FontStyle.Bold);
 				EachRow(delegate(SmartItem item, Rectangle bounds)
 				{
 					if (item.ParentItem == null)
 					{
 						e.Graphics.FillRectangle(Brushes.RoyalBlue, bounds);
-						TextRenderer.DrawText(e.Graphics, item.Text, new Font(Font, FontStyle.Bold), bounds, Color.White, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+						TextRenderer.DrawText(e.Graphics, item.Text, bold, bounds, Color.White, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
 						TextRenderer.DrawText(e.Graphics, item.Expanded ? "-" : "+", Font, bounds, Color.White, TextFormatFlags.VerticalCenter | TextFormatFlags.Right);
 					}
 					else
@@ -204,6 +205,7 @@ namespace Xceed.SmartUI
 					}
 					return false;
 				});
+				bold.Dispose();
 			}
 
 			protected override void OnMouseClick(MouseEventArgs e)

@@ -140,12 +140,12 @@ namespace SmarterMailMon.Tests
 		/// <summary>
 		/// Keeps the window's messages flowing until the condition holds, for at most ten seconds.
 		/// </summary>
-		public static void WaitFor(Func<bool> condition)
+		public static void WaitFor(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
 		{
 			DateTime end = DateTime.Now.AddSeconds(10);
 			while (!condition())
 			{
-				Assert.True(DateTime.Now < end, "timed out");
+				Assert.True(DateTime.Now < end, "timed out waiting at line " + line);
 				Application.DoEvents();
 				Thread.Sleep(20);
 			}

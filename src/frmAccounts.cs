@@ -333,7 +333,6 @@ namespace SmarterMailMon
 			a.AccountName = txtAccountName.Text;
 			a.AccountType = (AccountType)cboAccountType.SelectedIndex;
 			a.MailServer = txtMailServer.Text;
-			a.Port = 0;
 			int.TryParse(txtPort.Text, out a.Port);
 			a.EmailAddress = txtEmailAddress.Text;
 			a.Password = txtPassword.Text;

@@ -19,12 +19,6 @@ namespace Xceed.SmartUI
 
 	public class SmartItemClickEventArgs : EventArgs
 	{
-		public SmartItem Item;
-
-		public SmartItemClickEventArgs(SmartItem item)
-		{
-			Item = item;
-		}
 	}
 
 	public delegate void SmartItemClickEventHandler(object sender, SmartItemClickEventArgs e);
@@ -94,7 +88,7 @@ namespace Xceed.SmartUI
 		public void PerformClick()
 		{
 			if (ParentItem != null && ParentItem.ItemClick != null)
-				ParentItem.ItemClick(ParentItem, new SmartItemClickEventArgs(this));
+				ParentItem.ItemClick(ParentItem, new SmartItemClickEventArgs());
 		}
 
 		internal void Redraw()

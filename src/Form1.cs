@@ -758,7 +758,7 @@ public static Settings Settings
 				}
 				catch
 				{
-					return;
+					continue;
 				}
 			}
 

@@ -77,7 +77,10 @@ namespace SmarterMailMon.Tests
 		public void RisingCountAlertsAndBlinksUntilShownOrEmpty()
 		{
 			string box = Path.Combine(App.MailRoot, "alert@example.test");
-			App.StoreAccounts(App.Account("Alert", AccountType.POP, "alert"));
+			// An account whose count stays unknown must not hold back the others.
+			AccountInfo bad = App.Account("Bad", AccountType.IMAP, "imap");
+			bad.Password = "wrong";
+			App.StoreAccounts(bad, App.Account("Alert", AccountType.POP, "alert"));
 			App.Run(delegate(Form1 form)
 			{
 				App.WaitFor(delegate { return Checked(form, "Alert"); });

@@ -641,7 +641,7 @@ public static Settings Settings
 			password = HttpUtility.HtmlAttributeEncode(password);
 			folder = HttpUtility.HtmlAttributeEncode(folder);
 						
-			string ext = DateTime.Now.Ticks.ToString() + ".html";
+			string ext = Path.Combine(Path.GetTempPath(), DateTime.Now.Ticks.ToString() + ".html");
 
 			StreamWriter sw = new StreamWriter(ext);
 

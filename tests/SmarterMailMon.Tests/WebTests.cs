@@ -68,6 +68,7 @@ namespace SmarterMailMon.Tests
 				Assert.True(Opened("value=\"me&amp;you@example.test\""));
 				Assert.True(Opened("value=\"p&quot;&amp;&lt;q\""));
 				string page = File.ReadAllLines(OpenLog)[0];
+				Assert.Equal(Path.GetTempPath(), Path.GetDirectoryName(page) + Path.DirectorySeparatorChar);
 				Assert.True(File.Exists(page));
 				FileDeleter.DeleteAllFiles();
 				Assert.False(File.Exists(page));

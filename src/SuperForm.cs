@@ -55,7 +55,7 @@ namespace SmarterMailMon
 		private Color LightButtonColor = Color.FromArgb(223,232,245);
 		private Color DarkButtonColor = Color.FromArgb(170, 190, 217);
 		private Size LastSize = Size.Empty;
-		public bool empty = true;
+		public bool empty = false;
 
 		public SuperForm()
 		{
@@ -624,10 +624,10 @@ namespace SmarterMailMon
 						{
 							// Each run of matching pixels in a row is removed as a rectangle one
 							// pixel high.
-							Rectangle r = new Rectangle(startExclusion.X, startExclusion.Y, x - startExclusion.X, 1);
+							Rectangle r = new Rectangle(startExclusion.X + xOffset, startExclusion.Y + yOffset, x - startExclusion.X, 1);
 							if (empty)
 								regions.Append(r.ToString() + "\r\n");
-							rgn.Exclude(new Region(r) );
+							rgn.Exclude(r);
 							
 							startExclusion = noExclusion;
 						}
@@ -635,10 +635,10 @@ namespace SmarterMailMon
 				}
 				if (startExclusion != noExclusion)
 				{
-					Rectangle r = new Rectangle(startExclusion, new Size(mask.Width - 1 - startExclusion.X, 1)); 
+					Rectangle r = new Rectangle(startExclusion.X + xOffset, startExclusion.Y + yOffset, mask.Width - startExclusion.X, 1);
 					if (empty)
 						regions.Append(r.ToString() + "\r\n");
-					rgn.Exclude(new Region(r));
+					rgn.Exclude(r);
 					startExclusion = noExclusion;
 				}
 			}

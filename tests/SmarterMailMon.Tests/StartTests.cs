@@ -64,6 +64,16 @@ namespace SmarterMailMon.Tests
 				form.Location = new Point(SystemInformation.WorkingArea.Right - 400, SystemInformation.WorkingArea.Bottom - 300);
 				Assert.Equal(new Size(400, 300), form.Size);
 				App.WaitFor(delegate { return Settings.LoadSettings().MainFormSize == new Size(400, 300); });
+
+				// A mask's runs of the exclude colour are cut out at the offset given.
+				Color exclude = Color.FromArgb(255, 0, 0);
+				Bitmap mask = new Bitmap(4, 1);
+				mask.SetPixel(1, 0, exclude);
+				Region rgn = new Region(new Rectangle(0, 0, 20, 20));
+				form.MaskRegion(rgn, mask, exclude, 10, 5);
+				Assert.False(rgn.IsVisible(11, 5));
+				Assert.True(rgn.IsVisible(1, 0));
+				Assert.True(rgn.IsVisible(12, 5));
 			});
 		}
 

@@ -399,15 +399,15 @@ namespace SmarterMailMon
 			FadeMT(this.Opacity, endOpacity, milliseconds);
 		}
 		/// <summary>
-		/// The arguments reach the thread through fields, so the thread uses whatever values are
-		/// stored when it runs. It is a background thread, so it does not keep the process alive.
+		/// Each thread fades with its own call's arguments. It is a background thread, so it does
+		/// not keep the process alive.
 		/// </summary>
 		public void FadeMT(double startOpacity, double endOpacity, double milliseconds)
 		{
 			this.fadeStart = startOpacity;
 			this.fadeEnd = endOpacity;
 			this.fadeMilliseconds = milliseconds;
-			Thread t = new Thread(new ThreadStart(Fade));
+			Thread t = new Thread(delegate() { Fade(startOpacity, endOpacity, milliseconds); });
 			t.IsBackground = true;
 			Form1.ThreadPool.Add(t);
 			t.Start();

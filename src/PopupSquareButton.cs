@@ -84,7 +84,8 @@ namespace SmarterMailMon
         
         protected void OnPaint()
         {
-            this.OnPaint(new PaintEventArgs(this.CreateGraphics(), new Rectangle(0, 0, this.Width, this.Height)));
+            using (Graphics g = this.CreateGraphics())
+                this.OnPaint(new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height)));
         }
         protected override void OnPaint(PaintEventArgs e)
         {

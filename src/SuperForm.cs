@@ -20,9 +20,6 @@ namespace SmarterMailMon
 		public double FadeOutTime_ms = 180;
 		public double MaxOpacity = 1;
 
-		private double fadeStart;
-		private double fadeEnd;
-		private double fadeMilliseconds;
 		private System.Windows.Forms.ContextMenu contextMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;
 		private System.Windows.Forms.MenuItem menuItem2;
@@ -404,17 +401,10 @@ namespace SmarterMailMon
 		/// </summary>
 		public void FadeMT(double startOpacity, double endOpacity, double milliseconds)
 		{
-			this.fadeStart = startOpacity;
-			this.fadeEnd = endOpacity;
-			this.fadeMilliseconds = milliseconds;
 			Thread t = new Thread(delegate() { Fade(startOpacity, endOpacity, milliseconds); });
 			t.IsBackground = true;
 			Form1.ThreadPool.Add(t);
 			t.Start();
-		}
-		private void Fade()
-		{
-			Fade(this.fadeStart, this.fadeEnd, this.fadeMilliseconds);
 		}
 
 		private void Fade(double endOpacity, double milliseconds)

@@ -52,7 +52,7 @@ namespace SmarterMailMon
 		private Color LightButtonColor = Color.FromArgb(223,232,245);
 		private Color DarkButtonColor = Color.FromArgb(170, 190, 217);
 		private Size LastSize = Size.Empty;
-		public bool empty = false;
+		public bool DumpMaskRegions = false;
 
 		public SuperForm()
 		{
@@ -615,7 +615,7 @@ namespace SmarterMailMon
 							// Each run of matching pixels in a row is removed as a rectangle one
 							// pixel high.
 							Rectangle r = new Rectangle(startExclusion.X + xOffset, startExclusion.Y + yOffset, x - startExclusion.X, 1);
-							if (empty)
+							if (DumpMaskRegions)
 								regions.Append(r.ToString() + "\r\n");
 							rgn.Exclude(r);
 							
@@ -626,21 +626,21 @@ namespace SmarterMailMon
 				if (startExclusion != noExclusion)
 				{
 					Rectangle r = new Rectangle(startExclusion.X + xOffset, startExclusion.Y + yOffset, mask.Width - startExclusion.X, 1);
-					if (empty)
+					if (DumpMaskRegions)
 						regions.Append(r.ToString() + "\r\n");
 					rgn.Exclude(r);
 					startExclusion = noExclusion;
 				}
 			}
 
-			if (empty)
+			if (DumpMaskRegions)
 			{
 				string path = "c:\\pathlog.txt";
 				StreamWriter sw = new StreamWriter(path);
 				sw.Write(regions.ToString());
 				sw.Close();
 				Process.Start(path);
-				empty = false;
+				DumpMaskRegions = false;
 			}
 		}
 

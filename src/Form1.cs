@@ -431,7 +431,7 @@ Logging in...
 
 				while(true)
 				{
-					double ms = ((TimeSpan)(DateTime.Now - start)).TotalMilliseconds;
+					double ms = (DateTime.Now - start).TotalMilliseconds;
 					if(ms >= milliseconds)
 					{
 						this.Opacity = endOpacity;

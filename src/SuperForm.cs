@@ -423,15 +423,15 @@ namespace SmarterMailMon
 				DateTime start = DateTime.Now;
 				while (true)
 				{
-					double segment = (DateTime.Now - start).TotalMilliseconds;
-					if (segment >= milliseconds)
+					double elapsed = (DateTime.Now - start).TotalMilliseconds;
+					if (elapsed >= milliseconds)
 					{
 						// The last step may stop short of the target, so the exact end value is
 						// set here.
 						this.Opacity = endOpacity;
 						break;
 					}
-					this.Opacity = delta * (segment / (milliseconds)) + startOpacity;
+					this.Opacity = delta * (elapsed / milliseconds) + startOpacity;
 					Thread.Sleep(15);
 				}
 			}

@@ -641,9 +641,9 @@ public static Settings Settings
 			password = HttpUtility.HtmlAttributeEncode(password);
 			folder = HttpUtility.HtmlAttributeEncode(folder);
 						
-			string ext = Path.Combine(Path.GetTempPath(), DateTime.Now.Ticks.ToString() + ".html");
+			string pagePath = Path.Combine(Path.GetTempPath(), DateTime.Now.Ticks.ToString() + ".html");
 
-			StreamWriter sw = new StreamWriter(ext);
+			StreamWriter sw = new StreamWriter(pagePath);
 
 			if(serverType == MailServerType.SmarterMail)
 				sw.Write(string.Format(SmarterMailLoginPage, webMailServer, emailAddress, password, folder));
@@ -656,13 +656,13 @@ public static Settings Settings
 
 			try
 			{
-				System.Diagnostics.Process.Start(ext);
+				System.Diagnostics.Process.Start(pagePath);
 			}
 			catch
 			{
 				try
 				{
-					FileInfo fi = new FileInfo(ext);					
+					FileInfo fi = new FileInfo(pagePath);					
 					System.Diagnostics.Process.Start("iexplore", fi.FullName);
 				}
 				catch(Exception ex)
@@ -672,7 +672,7 @@ public static Settings Settings
 				}
 			}
 
-			FileDeleter.DeleteFile(ext, 20);
+			FileDeleter.DeleteFile(pagePath, 20);
 		}
 
 		public void DeleteButton_Click(object sender, System.EventArgs e)

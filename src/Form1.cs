@@ -589,8 +589,6 @@ public static Settings Settings
 			SuspendLayout();
 
             tpMain.Items.Clear();
-			
-			int i = 0;
 
 			foreach(AccountInfo ai in this.AccountList.Accounts)
 			{
@@ -601,8 +599,6 @@ public static Settings Settings
 
                 tpMain.Items.Add(ml);
 				ml.UpdateInfo();
-
-				i++;
 			}
 
 			DockInCorner();

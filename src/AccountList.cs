@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Microsoft.Win32;
@@ -67,4 +68,53 @@ namespace SmarterMailMon
         }
     }
 
+public class AccountList
+	{
+		public ArrayList Accounts = new ArrayList();
+		public void Add(AccountInfo acct)
+		{
+			Accounts.Add(acct);
+		}
+
+		public void Save()
+		{
+			// Every stored value is wiped first so that accounts removed from the list do not
+			// survive in the registry.
+			ClearValues();
+			int i = 0;
+			foreach (AccountInfo a in Accounts)
+			{
+				// Numbered value names keep accounts that share a name apart.
+				rkAccounts.SetValue((i++).ToString(), a.GetHash());
+			}
+		}
+		static void ClearValues()
+		{
+			foreach (string s in rkAccounts.GetValueNames())
+			{
+				rkAccounts.DeleteValue(s, false);
+			}
+		}
+
+		static RegistryKey rkAccounts =
+			Registry.CurrentUser.CreateSubKey(@"Software\EvbeDex\SmarterMailMon\Accounts");
+
+		public void Load()
+		{
+			Accounts.Clear();
+			foreach (string s in rkAccounts.GetValueNames())
+			{
+				// Each value must be a string; the loaded order follows the registry's value
+				// enumeration.
+				Accounts.Add(AccountInfo.FromHash((string)rkAccounts.GetValue(s)));
+			}
+		}
+		public static AccountList LoadAccountList()
+		{
+			AccountList acctList = new AccountList();
+			acctList.Load();
+			return acctList;
+		}
+
+	}
 }
